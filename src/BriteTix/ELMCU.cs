@@ -6,9 +6,9 @@ using System.Runtime.CompilerServices;
 namespace BriteTix
 {
     /// <summary>
-    /// Owns one SerialPort and talks a byte protocol with the unit's MCU. Each open-read-close
-    /// cycle happens inside MCUInit, so the port is closed again after every init attempt, success
-    /// or failure.
+    /// Owns one SerialPort and talks a byte protocol with the unit's MCU. MCUInit opens the port
+    /// and leaves it open after a successful init, for Reset; Close closes it. A failed init
+    /// closes it again.
     /// </summary>
     public class ELMCU
     {
@@ -185,7 +185,6 @@ namespace BriteTix
                 {
                     //When get data, assemble into string type
                     FWVersion = RData[1].ToString("D2") + RData[2].ToString("D2") + RData[3].ToString("D2");
-                    sp.Close();
                     return true;
                 }
                 else
@@ -208,8 +207,7 @@ namespace BriteTix
         //Reset MCU
         public bool Reset()
         {
-            // Sends on the port as it stands. MCUInit closes the port before returning, so Reset
-            // needs the port opened again first.
+            // Sends on the port that a successful MCUInit left open.
             SetISPCmd(ISPCmdType.Reset, 0);
             sp.Write(ISPCmd, 0, ISPCmd.Length);
             RData = ReadComData(4);

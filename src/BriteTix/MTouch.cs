@@ -120,7 +120,7 @@ namespace BriteTix
             {
                 Header = ReadComData(1);
             }
-            if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0) { if (WinCE32API.ReadFile((IntPtr)MTFile, ref Header, 1, ref Return, (IntPtr)0)) { return false; } }
+            if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0) { if (!WinCE32API.ReadFile((IntPtr)MTFile, ref Header, 1, ref Return, (IntPtr)0)) { return false; } }
             
             
             if ((Header[0] & 0x80) == 0x80)
@@ -158,7 +158,7 @@ namespace BriteTix
 
                 if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0)
                 {
-                    if (WinCE32API.ReadFile((IntPtr)MTFile, ref RData, DSize, ref Return, (IntPtr)0))
+                    if (!WinCE32API.ReadFile((IntPtr)MTFile, ref RData, DSize, ref Return, (IntPtr)0))
                     {
                         return false;
                     }

@@ -23,6 +23,7 @@ namespace BriteTix
         public const uint GENERIC_READ = unchecked((uint)(0x80000000));
         public const uint GENERIC_WRITE = unchecked((uint)(0x40000000));
         public const uint OPEN_EXISTING = 3;
+        public static readonly IntPtr INVALID_HANDLE_VALUE = (IntPtr)(-1);
         public const uint METHOD_BUFFERED = 0;
         public const uint OEM_HAL_IO_CODE_START = 0x800;
 

@@ -313,6 +313,8 @@ namespace elvarix
             // / 2 = 196.
             x = (size.Width - w) / 2;
 
+            // The desktop framework places a form itself unless told to keep its Location.
+            this.StartPosition = FormStartPosition.Manual;
             this.Location = new System.Drawing.Point(0, 0);
 
             button_continue.Location = new System.Drawing.Point(x, y);
@@ -381,6 +383,7 @@ namespace elvarix
             {
                 case SD_STATUS.NoPackage:
                     updateStatusMsg( "" + Lang.Instance().TR(NAME.NO_PACKAGE));
+                    button_continue.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = Lang.Instance().TR(NAME.REMOVE_SD_AND_GET_KEY);
                     break;
@@ -399,6 +402,7 @@ namespace elvarix
 
                 case SD_STATUS.KeyExpired:
                     updateStatusMsg("" + Lang.Instance().TR(NAME.KEY_EXPIRED));
+                    button_continue.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = Lang.Instance().TR(NAME.REMOVE_SD_AND_GET_KEY);
                     break;
@@ -498,7 +502,7 @@ namespace elvarix
 
                     my_copy.deleteFolder(m_sdDrive + @"\carpc");
                     my_copy.deleteFolder(m_sdDrive + @"\key");
-                    my_copy.deleteFolder(m_sdDrive + @"\Polnav6");
+                    my_copy.deleteFolder(m_upgrade.getSdPkgFolder());
                 }
             }
             catch (System.IO.IOException ex)
