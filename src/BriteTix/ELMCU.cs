@@ -133,12 +133,13 @@ namespace BriteTix
                 sp.Open();
                 isConnect = sp.IsOpen ? true : false;
 
-                // Loops until a recognised boot stream arrives. There is no retry limit. Timeouts
-                // return 0xAA bytes, which match neither header, so a silent unit keeps this loop
-                // waiting.
+                // Loops until a recognised boot stream arrives. A timeout returns 0xAA bytes, which
+                // match neither header: a silent unit ends the init as a failure.
                 while (true)
                 {
                     RData = ReadComData(2);//Singal received first
+                    if ((RData[0] == 0xAA) && (RData[1] == 0xAA))
+                        throw new TimeoutException();
 
                     //Receive firmware boot-up stream
                     if ((RData[0] == 0x10) && (RData[1] == 0xa2))//Match 0x10,0xa2
@@ -165,11 +166,13 @@ namespace BriteTix
                 byte[] instr = { 0x10, 0x84, 12, 1, 1, 1, 1, 1, 1, 1, 1, 0, 1, 2, 0, 0x65, 0x10, 3 };
                 sp.Write(instr, 0, instr.Length);
 
-                // Skips bytes until the 0x10,0xAA reply header. Same unbounded wait as above if
-                // the unit never answers.
+                // Skips bytes until the 0x10,0xAA reply header. A timeout (0xAA) before the header
+                // ends the init as a failure, as above.
                 while (true)
                 {
                     RData = ReadComData(1);
+                    if (RData[0] == 0xAA)
+                        throw new TimeoutException();
                     if (RData[0] == 0x10)
                     {
                         RData = ReadComData(1);

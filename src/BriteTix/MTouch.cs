@@ -6,7 +6,7 @@ namespace BriteTix
 {
     public class MTouch
     {
-        private static IntPtr MTFile;
+        private IntPtr MTFile;
 		private SerialPort sp;
         private uint IOCTL_PANEL_DISCONNECT = WinCE32API.CTLCODE(0x00008000, 0x100, 0, 0);
         private uint IOCTL_PANEL_RECONNECT = WinCE32API.CTLCODE(0x00008000, 0x101, 0, 0);
@@ -106,6 +106,7 @@ namespace BriteTix
 			{
 				WinCE32API.DeviceIoControl((IntPtr)MTFile, IOCTL_PANEL_RECONNECT, (IntPtr)0, 0, (IntPtr)0, 0, ref Return, (IntPtr)0);
 				WinCE32API.CloseHandle((IntPtr)MTFile);
+				MTFile = (IntPtr)0;
 			}
             isConnect = false;
 		}

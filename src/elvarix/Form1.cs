@@ -390,6 +390,7 @@ namespace elvarix
 
                 case SD_STATUS.IncorrectModel:
                     updateStatusMsg("" + Lang.Instance().TR(NAME.UNKNOWN_MODEL) + m_upgrade.getModelName());
+                    button_close.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = "" + Lang.Instance().TR(NAME.BAD_MODEL);
                     break;
@@ -417,6 +418,7 @@ namespace elvarix
 
                 case SD_STATUS.IncorrectDevice:
                     updateStatusMsg( "" + Lang.Instance().TR(NAME.BAD_SD) );
+                    button_close.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = "File not found: " + SD.Instance().getPkgHome() + "Map\\" + m_upgrade.getDeviceId() + ".key";
                     break;
@@ -435,8 +437,6 @@ namespace elvarix
 
             string key_file = m_polnavRoot + @"\Map\" + m_upgrade.getDeviceId() + ".key";
             string alt_key_file = m_polnavRoot + @"\" + m_upgrade.getDeviceId() + ".key";
-
-            m_isCopyingToFlash = true;
 
             try
             {
@@ -530,7 +530,9 @@ namespace elvarix
             button_upgrade.Visible = false;
 
             // The timer drives the elapsed-time display and also detects the end of the copy. It
-            // must be running before the worker starts.
+            // must be running before the worker starts, so the copy is marked as running first: a
+            // tick that comes before the worker runs must not see it as ended.
+            m_isCopyingToFlash = true;
             timer_copying.Enabled = true;
 
             label_copyTime.Visible = true;
@@ -804,6 +806,10 @@ namespace elvarix
                         continue;
                     }
                 }
+            }
+            catch (ThreadAbortException)
+            {
+                // Form1_Closed ends the thread this way: that is no error to show.
             }
             catch (Exception ex)
             {

@@ -1,5 +1,8 @@
+using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -47,8 +50,20 @@ namespace elvarix.Tests
             using (Form1 form = Show())
             {
                 Assert.Equal(NoNeedUpdate, Find(form, "label_status").Text);
-                ((Button)Find(form, "button_upgrade")).PerformClick();
                 Control result = Find(form, "label_result");
+
+                // A clock tick while the copy thread still reads the device id does not end the
+                // copy: the id is read from a pipe that is written only after the tick.
+                Process.Start("mkfifo", Store + "pinfo.txt").WaitForExit();
+                ((Button)Find(form, "button_upgrade")).PerformClick();
+                typeof(Form1).GetMethod("timer_copying_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, EventArgs.Empty });
+                Assert.False(result.Visible);
+                using (StreamWriter pipe = new StreamWriter(Store + "pinfo.txt"))
+                {
+                    File.Delete(Store + "pinfo.txt");
+                    pipe.Write("DeviceID=UNIT01\r\n");
+                }
                 Assert.True(Wait(() => result.Visible), "the copy did not end");
                 Assert.Equal("Completed", result.Text);
             }

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Threading;
 using System.Windows.Forms;
 using BriteTix;
 using Xunit;
@@ -21,6 +22,22 @@ namespace elvarix.Tests
                 Assert.True(mcu.Close());
                 Assert.False(mcu.isConnect);
             }
+        }
+
+        [Fact]
+        public void SilentMcuFailsAfterTheReadTimeout()
+        {
+            // Silent from the start, then silent after the boot stream instead of the version reply.
+            File.WriteAllText("boot.sh", "printf '\\020\\242\\001\\020\\000\\000\\000'; exec sleep 30\n");
+            foreach (string unit in new[] { "/bin/sleep 30", "/bin/sh boot.sh" })
+                using (new Tree.Port("COM2", unit))
+                {
+                    bool opened = true;
+                    Thread open = new Thread(() => opened = new ELMCU().Open()) { IsBackground = true };
+                    open.Start();
+                    Assert.True(open.Join(20000), unit + ": Open still waits");
+                    Assert.False(opened);
+                }
         }
 
         [Fact]
@@ -76,12 +93,7 @@ namespace elvarix.Tests
                 Control result = Find(form, "label_result");
                 Assert.True(Wait(() => result.Visible), "no tap reached Update Map");
                 Assert.Equal("Completed", result.Text);
-
-                // Closing aborts the touch thread, which reports that in a message box: close it.
                 form.Close();
-                Assert.True(Wait(() => Application.OpenForms.Count > 0 && Application.OpenForms[0].IsHandleCreated, 10));
-                Form box = Application.OpenForms[0];
-                box.BeginInvoke(new MethodInvoker(box.Close));
             }
             Assert.True(File.Exists("/ResidentFlash/Navngo/Map/new.map"));
         }

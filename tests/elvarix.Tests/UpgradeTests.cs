@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using Xunit;
 
 namespace elvarix.Tests
@@ -75,6 +76,11 @@ namespace elvarix.Tests
             Assert.Equal(SD_STATUS.IncorrectModel, upgrade.check_sd_status());
             Assert.Equal("EL-828-FL-Pro", upgrade.getModelName());
             Assert.Equal("EL-907-W001-Pro", SD.Instance().getModel());
+
+            // The screen offers only Close, and Close ends the program.
+            Form1 form = Show();
+            ((Button)Find(form, "button_close")).PerformClick();
+            Assert.True(form.IsDisposed);
         }
     }
 
