@@ -8,8 +8,8 @@ namespace BriteTix
     {
         private IntPtr MTFile;
 		private SerialPort sp;
-        private uint IOCTL_PANEL_DISCONNECT = WinCE32API.CTLCODE(0x00008000, 0x100, 0, 0);
-        private uint IOCTL_PANEL_RECONNECT = WinCE32API.CTLCODE(0x00008000, 0x101, 0, 0);
+        private uint IOCTL_PANEL_DISCONNECT = WinCE32API.CTLCODE(WinCE32API.FILE_PANEL_TYPE, 0x100, WinCE32API.METHOD_BUFFERED, WinCE32API.FILE_ANY_ACCESS);
+        private uint IOCTL_PANEL_RECONNECT = WinCE32API.CTLCODE(WinCE32API.FILE_PANEL_TYPE, 0x101, WinCE32API.METHOD_BUFFERED, WinCE32API.FILE_ANY_ACCESS);
         private int XResolution = 2047;
         private int YResolution = 2047;
         private uint Return;

@@ -784,18 +784,18 @@ namespace elvarix
                             // changes what the window under the cursor receives.
                             p = DownPointList.Dequeue();
                             BriteTix.WinCE32API.SetCursorPos(p.X, p.Y);
-                            BriteTix.WinCE32API.mouse_event(2, 0, 0, 0, IntPtr.Zero);
+                            BriteTix.WinCE32API.mouse_event(BriteTix.WinCE32API.MOUSE_LEFTDOWN, 0, 0, 0, IntPtr.Zero);
                         }
 
                         for (int i = DownPointList.Count; i > 0; i--)
                         {
                             p = DownPointList.Dequeue();
                             BriteTix.WinCE32API.SetCursorPos(p.X, p.Y);
-                            BriteTix.WinCE32API.mouse_event(1, 0, 0, 0, IntPtr.Zero);
+                            BriteTix.WinCE32API.mouse_event(BriteTix.WinCE32API.MOUSE_MOVE, 0, 0, 0, IntPtr.Zero);
                         }
                         // This is sent even when no point was queued, for example on a
                         // single-touch release, whose down events are all skipped.
-                        BriteTix.WinCE32API.mouse_event(4, 0, 0, 0, IntPtr.Zero);
+                        BriteTix.WinCE32API.mouse_event(BriteTix.WinCE32API.MOUSE_LEFTUP, 0, 0, 0, IntPtr.Zero);
                         continue;
                     }
                     else
