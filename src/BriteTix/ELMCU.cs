@@ -131,7 +131,7 @@ namespace BriteTix
             try
             {
                 sp.Open();
-                isConnect = sp.IsOpen ? true : false;
+                isConnect = sp.IsOpen;
 
                 // Loops until a recognised boot stream arrives. A timeout returns 0xAA bytes, which
                 // match neither header: a silent unit ends the init as a failure.

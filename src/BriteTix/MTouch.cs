@@ -55,9 +55,9 @@ namespace BriteTix
             PressureValue = 128;
             PlayerID = 128;
 
-            MTFile = (IntPtr)WinCE32API.CreateFile(
+            MTFile = WinCE32API.CreateFile(
                    szDeviceName,
-                   (uint)(WinCE32API.GENERIC_READ | WinCE32API.GENERIC_WRITE),
+                   WinCE32API.GENERIC_READ | WinCE32API.GENERIC_WRITE,
                    0,
                    (IntPtr)0,
                    WinCE32API.OPEN_EXISTING,
@@ -66,7 +66,7 @@ namespace BriteTix
             );
             if (MTFile != WinCE32API.INVALID_HANDLE_VALUE)
             {
-                if (WinCE32API.DeviceIoControl((IntPtr)MTFile, IOCTL_PANEL_DISCONNECT, (IntPtr)0, 0, (IntPtr)0, 0, ref Return, (IntPtr)0))
+                if (WinCE32API.DeviceIoControl(MTFile, IOCTL_PANEL_DISCONNECT, (IntPtr)0, 0, (IntPtr)0, 0, ref Return, (IntPtr)0))
                 {
                     isConnect = true;
                 }
@@ -104,8 +104,8 @@ namespace BriteTix
 				sp.Close();
 			if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0)
 			{
-				WinCE32API.DeviceIoControl((IntPtr)MTFile, IOCTL_PANEL_RECONNECT, (IntPtr)0, 0, (IntPtr)0, 0, ref Return, (IntPtr)0);
-				WinCE32API.CloseHandle((IntPtr)MTFile);
+				WinCE32API.DeviceIoControl(MTFile, IOCTL_PANEL_RECONNECT, (IntPtr)0, 0, (IntPtr)0, 0, ref Return, (IntPtr)0);
+				WinCE32API.CloseHandle(MTFile);
 				MTFile = (IntPtr)0;
 			}
             isConnect = false;
@@ -121,7 +121,7 @@ namespace BriteTix
             {
                 Header = ReadComData(1);
             }
-            if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0) { if (!WinCE32API.ReadFile((IntPtr)MTFile, ref Header, 1, ref Return, (IntPtr)0)) { return false; } }
+            if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0) { if (!WinCE32API.ReadFile(MTFile, ref Header, 1, ref Return, (IntPtr)0)) { return false; } }
             
             
             if ((Header[0] & 0x80) == 0x80)
@@ -159,23 +159,23 @@ namespace BriteTix
 
                 if (MTFile != WinCE32API.INVALID_HANDLE_VALUE & MTFile != (IntPtr)0)
                 {
-                    if (!WinCE32API.ReadFile((IntPtr)MTFile, ref RData, DSize, ref Return, (IntPtr)0))
+                    if (!WinCE32API.ReadFile(MTFile, ref RData, DSize, ref Return, (IntPtr)0))
                     {
                         return false;
                     }
                 }
-                TPX = ((int)(RData[0] & Tool) >> 1) * 256 + (int)(RData[0] & 1) * 128 + (int)RData[1];
-                TPY = ((int)(RData[2] & Tool) >> 1) * 256 + (int)(RData[2] & 1) * 128 + (int)RData[3];
+                TPX = ((RData[0] & Tool) >> 1) * 256 + (RData[0] & 1) * 128 + RData[1];
+                TPY = ((RData[2] & Tool) >> 1) * 256 + (RData[2] & 1) * 128 + RData[3];
                 TP.X = TPX * 800 / XResolution;
                 TP.Y = (YResolution - TPY) * 480 / YResolution;
 
                 if (hasP)
-                    PressureValue = (int)RData[4];
+                    PressureValue = RData[4];
                 else
                     PressureValue = 128;
                 
                 if (hasID)
-                    PlayerID = (int)RData[4];
+                    PlayerID = RData[4];
                 else
                     PlayerID = 128;
                 return true;

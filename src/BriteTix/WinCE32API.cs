@@ -20,8 +20,8 @@ namespace BriteTix
 
         public const int WM_CLOSE = 0x10;
 
-        public const uint GENERIC_READ = unchecked((uint)(0x80000000));
-        public const uint GENERIC_WRITE = unchecked((uint)(0x40000000));
+        public const uint GENERIC_READ = 0x80000000;
+        public const uint GENERIC_WRITE = 0x40000000;
         public const uint OPEN_EXISTING = 3;
         public static readonly IntPtr INVALID_HANDLE_VALUE = (IntPtr)(-1);
         public const uint METHOD_BUFFERED = 0;
@@ -194,10 +194,10 @@ namespace BriteTix
                         {
                             byte[] bVInfo = new byte[length];
                             System.Runtime.InteropServices.Marshal.Copy(pVersionInfo, bVInfo, 0, length);
-                            string v1 = unchecked((BitConverter.ToInt16(bVInfo, 10))).ToString();
-                            string v2 = unchecked((BitConverter.ToInt16(bVInfo, 8))).ToString();
-                            string v3 = unchecked((BitConverter.ToInt16(bVInfo, 14))).ToString();
-                            string v4 = unchecked((BitConverter.ToInt16(bVInfo, 12))).ToString();
+                            string v1 = BitConverter.ToInt16(bVInfo, 10).ToString();
+                            string v2 = BitConverter.ToInt16(bVInfo, 8).ToString();
+                            string v3 = BitConverter.ToInt16(bVInfo, 14).ToString();
+                            string v4 = BitConverter.ToInt16(bVInfo, 12).ToString();
                             strVInfo = v1 + "." + v2 + "." + v3 + "." + v4;
                         }
                         else
