@@ -258,9 +258,9 @@ namespace elvarix
 
         void setItemName()
         {
-            button_close.Text = "" + Lang.Instance().TR(NAME.CLOSE);
-    	    button_continue.Text = "" + Lang.Instance().TR(NAME.AFTER_MANGO_PRESS_ME);
-    	    button_upgrade.Text = "" + Lang.Instance().TR(NAME.START_UPGRADE);
+            button_close.Text = Lang.Instance().TR(NAME.CLOSE);
+    	    button_continue.Text = Lang.Instance().TR(NAME.AFTER_MANGO_PRESS_ME);
+    	    button_upgrade.Text = Lang.Instance().TR(NAME.START_UPGRADE);
 
             // This failure text is only a default. finish replaces it with the localized success
             // text when the copy succeeds.
@@ -382,27 +382,27 @@ namespace elvarix
             switch (status)
             {
                 case SD_STATUS.NoPackage:
-                    updateStatusMsg( "" + Lang.Instance().TR(NAME.NO_PACKAGE));
+                    updateStatusMsg( Lang.Instance().TR(NAME.NO_PACKAGE));
                     button_continue.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = Lang.Instance().TR(NAME.REMOVE_SD_AND_GET_KEY);
                     break;
 
                 case SD_STATUS.IncorrectModel:
-                    updateStatusMsg("" + Lang.Instance().TR(NAME.UNKNOWN_MODEL) + m_upgrade.getModelName());
+                    updateStatusMsg(Lang.Instance().TR(NAME.UNKNOWN_MODEL) + m_upgrade.getModelName());
                     button_close.Visible = true;
                     label_message.Visible = true;
-                    label_message.Text = "" + Lang.Instance().TR(NAME.BAD_MODEL);
+                    label_message.Text = Lang.Instance().TR(NAME.BAD_MODEL);
                     break;
 
                 case SD_STATUS.UpgradeMap:
-    		        updateStatusMsg("" + Lang.Instance().TR(NAME.START_TO_INSTALL_MAP_NL) + m_upgrade.getSdMapVersion() );
+    		        updateStatusMsg(Lang.Instance().TR(NAME.START_TO_INSTALL_MAP_NL) + m_upgrade.getSdMapVersion() );
                     button_upgrade.Visible = true;
                     label_message.Visible = false;
                     break;
 
                 case SD_STATUS.KeyExpired:
-                    updateStatusMsg("" + Lang.Instance().TR(NAME.KEY_EXPIRED));
+                    updateStatusMsg(Lang.Instance().TR(NAME.KEY_EXPIRED));
                     button_continue.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = Lang.Instance().TR(NAME.REMOVE_SD_AND_GET_KEY);
@@ -410,14 +410,14 @@ namespace elvarix
 
                 // The upgrade button is still offered so the same map can be installed again.
                 case SD_STATUS.NoNeedUpgrade:
-                    updateStatusMsg("" + Lang.Instance().TR(NAME.NO_NEED_UPDATE));
+                    updateStatusMsg(Lang.Instance().TR(NAME.NO_NEED_UPDATE));
                     button_upgrade.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = Lang.Instance().TR(NAME.RE_INSTALL);
                     break;
 
                 case SD_STATUS.IncorrectDevice:
-                    updateStatusMsg( "" + Lang.Instance().TR(NAME.BAD_SD) );
+                    updateStatusMsg( Lang.Instance().TR(NAME.BAD_SD) );
                     button_close.Visible = true;
                     label_message.Visible = true;
                     label_message.Text = "File not found: " + SD.Instance().getPkgHome() + "Map\\" + m_upgrade.getDeviceId() + ".key";
@@ -526,7 +526,7 @@ namespace elvarix
 
         private void button_upgrade_Click(object sender, EventArgs e)
         {
-            updateStatusMsg("" + Lang.Instance().TR(NAME.INSTALLING_MAP));
+            updateStatusMsg(Lang.Instance().TR(NAME.INSTALLING_MAP));
             button_upgrade.Visible = false;
 
             // The timer drives the elapsed-time display and also detects the end of the copy. It
@@ -630,10 +630,7 @@ namespace elvarix
 
         private void timer_copying_Tick(object sender, EventArgs e)
         {
-            TimeSpan span;
-            DateTime dt_now = DateTime.Now;
-
-            span = dt_now.Subtract(m_startCopyTime);
+            TimeSpan span = DateTime.Now.Subtract(m_startCopyTime);
 
             // The elapsed time is shown as hh:mm:ss from whole seconds. For example, 3725 s gives
             // 3725/3600 = 1, (3725%3600)/60 = 2 and 3725%60 = 5, shown as "01:02:05".

@@ -132,8 +132,7 @@ namespace elvarix
                 progress.Maximum = m_totalCount;
                 progress.Value = nowcount;
             }
-            Label lbl = (Label)m_copyFile;
-            lbl.Text = string.Format(Lang.Instance().TR(NAME.COPYING_MSG), nowcount, m_totalCount, m_copyingFile);;
+            m_copyFile.Text = string.Format(Lang.Instance().TR(NAME.COPYING_MSG), nowcount, m_totalCount, m_copyingFile);
         }
         public bool deleteFolder(String dir)
         {
