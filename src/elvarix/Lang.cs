@@ -3,18 +3,18 @@ namespace elvarix
     // Lang is used for internationalization
     public sealed class Lang
     {
-        static Lang m_unitySingleton = null;
+        static Lang m_langSingleton = null;
 
         public static Lang Instance()
         {
-            if (m_unitySingleton == null)
+            if (m_langSingleton == null)
             {
                 System.Threading.Mutex mt = new System.Threading.Mutex();
                 mt.WaitOne();
-                m_unitySingleton = new Lang();
+                m_langSingleton = new Lang();
                 mt.Close();
             }
-            return m_unitySingleton;
+            return m_langSingleton;
         }
 
         private LANG m_lang= LANG.ENG;
